@@ -248,10 +248,10 @@ namespace Water_Converter
         //http://en.wikipedia.org/wiki/Bilinear_interpolation
         public static double BilinearInterpolate(double x, double y, double x1, double y1, double x2, double y2, double z11, double z21, double z22, double z12)
         {
-            // Interpolates along x on both y edges first, then along y; z12 and z22 are paired
-            // with y1 here, z11 and z21 with y2.
-            double y1Interpolate = LinearInterpolate(x, x1, z12, x2, z22);
-            double y2Interpolate = LinearInterpolate(x, x1, z11, x2, z21);
+            // Interpolates along x on both y edges first, then along y; z11 and z21 are paired
+            // with y1 here, z12 and z22 with y2.
+            double y1Interpolate = LinearInterpolate(x, x1, z11, x2, z21);
+            double y2Interpolate = LinearInterpolate(x, x1, z12, x2, z22);
             return LinearInterpolate(y, y1, y1Interpolate, y2, y2Interpolate);
         }
 
@@ -286,9 +286,9 @@ namespace Water_Converter
         {
             double vaporPress, tempVirtual;
 
-            // Humidity of 0 or 100 and above, or a non-positive pressure, falls back to the plain
+            // Humidity of 0 or above 100, or a non-positive pressure, falls back to the plain
             // temperature in kelvin.
-            if ((u > 0) && (u < 100) && (p > 0))
+            if ((u > 0) && (u <= 100) && (p > 0))
             {
                 vaporPress = VaporPressLiquid(t);
                 // The vapour pressure term is humidity times saturation pressure over liquid,

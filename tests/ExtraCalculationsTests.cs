@@ -95,6 +95,16 @@ namespace Water_Converter.Tests
         }
 
         [Fact]
+        public void BilinearInterpolateTakesEachCornerAtItsOwnPoint()
+        {
+            // z11 = f(x1, y1), z21 = f(x2, y1), z22 = f(x2, y2), z12 = f(x1, y2)
+            Assert.Equal(1, ExtraCalculations.BilinearInterpolate(0, 0, 0, 0, 1, 1, 1, 2, 3, 4), 1e-9);
+            Assert.Equal(4, ExtraCalculations.BilinearInterpolate(0, 1, 0, 0, 1, 1, 1, 2, 3, 4), 1e-9);
+            // edges at y1 = 1.5 and y2 = 3.5, a quarter of the way up: 2
+            Assert.Equal(2, ExtraCalculations.BilinearInterpolate(0.5, 0.25, 0, 0, 1, 1, 1, 2, 3, 4), 1e-9);
+        }
+
+        [Fact]
         public void GeoPotAltitudeRisesAsPressureFalls()
         {
             // Dry air: 29.2894 * ln(1000 / 900) * (293.15 + 288.15) / 2 = 896.93 m
@@ -103,6 +113,14 @@ namespace Water_Converter.Tests
             // Saturation vapour pressure over water at 20 C is 23.39 hPa.
             Assert.Equal(23.39, ExtraCalculations.VaporPressLiquid(20), 1e-2);
             Assert.Equal(294.45, ExtraCalculations.VirtualTemp(1000, 20, 50), 1e-2);
+        }
+
+        [Fact]
+        public void VirtualTempIsHighestAtSaturation()
+        {
+            // 293.15 * (1 + 0.37821 * 23.39 / 1000) = 295.74 K
+            Assert.Equal(295.74, ExtraCalculations.VirtualTemp(1000, 20, 100), 1e-2);
+            Assert.Equal(293.15, ExtraCalculations.VirtualTemp(1000, 20, 101), 1e-9);
         }
 
         [Fact]
