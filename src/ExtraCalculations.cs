@@ -140,12 +140,12 @@ namespace Water_Converter
         {
             // The first line must hold the date and time as its first two comma-separated fields;
             // the parsed value is taken as UTC.
-            StreamReader reader = new StreamReader(new FileStream(fileNameWithPath, FileMode.Open, FileAccess.Read));
-
-            string[] inFields = reader.ReadLine().Split(',');
-            DateTime startTime = DateTime.Parse(inFields[0].Trim() + " " + inFields[1].Trim()); //UTC
-
-            reader.Close();
+            DateTime startTime;
+            using (StreamReader reader = new StreamReader(new FileStream(fileNameWithPath, FileMode.Open, FileAccess.Read)))
+            {
+                string[] inFields = reader.ReadLine().Split(',');
+                startTime = DateTime.Parse(inFields[0].Trim() + " " + inFields[1].Trim()); //UTC
+            }
 
             return startTime;
         }
