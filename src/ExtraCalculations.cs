@@ -71,8 +71,6 @@ namespace Water_Converter
             double denominator = count * xxSum - xSum * xSum;
             b = (ySum * xxSum - xySum * xSum) / denominator;
             m = (count * xySum - ySum * xSum) / denominator;
-
-            return;
         }
 
         // main method for (Lat, Lon) interpolation given distance and bearing
